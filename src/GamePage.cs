@@ -751,21 +751,16 @@ public class GamePage : Page, FSingleTouchableInterface
 
     private void GameOverScoreIncCallback(AbstractTween tween)
     {
-        // Each tick raises the shown totals by one until they match the game's counts; the
+        // Each tick raises the shown score by one until it matches the game's count, and goes on
+        // while coins are still flying to the total (CoinAwardCallback counts those); the
         // rotation tween to 0 on the bird is only a delay of kScoreDisplayDelay.
-        if (_coinsCollected > _gameOverCoinCount)
-        {
-            _gameOverCoinCount++;
-            _gameOverCoinLabel.text = _gameOverCoinCount.ToString();
-        }
-
         if (_obsticalsPassed > _gameOverObsticalCount)
         {
             _gameOverObsticalCount++;
             _scoreLabelValue.text = _gameOverObsticalCount.ToString();
         }
 
-        if (_coinsCollected > _gameOverCoinCount || _obsticalsPassed > _gameOverObsticalCount)
+        if (_coinsCollected > 0 || _obsticalsPassed > _gameOverObsticalCount)
         {
             Go.to(_bird, kScoreDisplayDelay, new TweenConfig().floatProp("rotation", 0.0f).onComplete(GameOverScoreIncCallback));
         }

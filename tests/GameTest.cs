@@ -55,7 +55,7 @@ public abstract class GameTest : IDisposable
         public float X, Y, Width, Height, Alpha = 1.0f;
     }
 
-    static readonly Regex kLine = new Regex(@"^(\w+) (.+) (\S+) (\S+) (\S+) (\S+?)(?: alpha (\S+))?$");
+    static readonly Regex kLine = new Regex(@"^(\w+) (.+?) (\S+) (\S+) (\S+) (\S+)(?: alpha (\S+))?$");
 
     /// <summary>The screen's items of one kind named so, e.g. Items("button", "PlayButton"); a name ending in * is a prefix.</summary>
     protected List<Item> Items(string kind, string name)
@@ -81,5 +81,51 @@ public abstract class GameTest : IDisposable
     protected int Pref(string key)
     {
         return PlayerPrefs.GetInt(key);
+    }
+}
+
+/// <summary>Plays the game as a player would, steering the bird towards the gap ahead.</summary>
+public abstract class PlayTest : GameTest
+{
+    protected Item Bird { get { return Items("sprite", "Twirliebird*").SingleOrDefault(); } }
+
+    /// <summary>The score over the top of the game page.</summary>
+    protected int Score { get { return int.Parse(Items("label", "*").First(l => System.Math.Abs(l.X - 320) < 10 && l.Y > 880).Name); } }
+
+    /// <summary>The coins collected in this game, top left.</summary>
+    protected int Coins { get { return int.Parse(Items("label", "*").First(l => l.X < 100 && l.Y > 900).Name); } }
+
+    protected void Play(int seed, params string[] prefs)
+    {
+        UnityEngine.Random.InitState(seed);
+        Start(prefs);
+        Tap("PlayButton");
+    }
+
+    /// <summary>
+    /// Flaps whenever the bird sinks below the middle of the next gap, until the time is up, the
+    /// bird dies or the check says so; the check runs every frame.
+    /// </summary>
+    protected void Fly(float seconds, Func<bool> until = null)
+    {
+        int flapWait = 0;
+        for (float time = 0.0f; time < seconds; time += Host.kFrameTime)
+        {
+            Item bird = Bird;
+            if (bird == null || bird.Name.StartsWith("TwirliebirdDeath") || (until != null && until())) return;
+            float target = 480.0f;
+            Item cap = Items("sprite", "Obstical_TopCap").Where(c => c.X + c.Width / 2 + 30 > bird.X).OrderBy(c => c.X).FirstOrDefault();
+            if (cap != null) target = cap.Y + 112.0f;
+            if (bird.Y < target - 15.0f && flapWait <= 0)
+            {
+                Host.Tap(100, 500);
+                flapWait = 3;
+            }
+            else
+            {
+                Host.Wait(Host.kFrameTime);
+                flapWait--;
+            }
+        }
     }
 }
