@@ -333,7 +333,7 @@ public class StorePage : Page
 			powerupCoins += 1;
 			PlayerPrefs.SetInt("InvisiblePowerups", powerupCoins);
 			PlayerPrefs.Save();
-			_storeButton2Count.text = string.Format("{0} {1}", TextManager.GetText("YOUHAVE"), powerupCoins);
+			_storeButton2Count.text = string.Format("{0}: {1}", TextManager.GetText("YOUHAVE"), powerupCoins);
 			Main.instance.UpdateStats();
 		} else {
 			_selectedPowerup = 1;
@@ -351,7 +351,7 @@ public class StorePage : Page
 			powerupCoins += 1;
 			PlayerPrefs.SetInt("RevivePowerups", powerupCoins);
 			PlayerPrefs.Save();
-			_storeButton3Count.text = string.Format("{0} {1}",TextManager.GetText("YOUHAVE"), powerupCoins);
+			_storeButton3Count.text = string.Format("{0}: {1}",TextManager.GetText("YOUHAVE"), powerupCoins);
 			Main.instance.UpdateStats();
 		} else {
 			_selectedPowerup = 2;
