@@ -171,16 +171,11 @@ public class StoreTests : PlayTest
         Assert.Single(Items("label", "Active"));
 
         Tap("BackButton");
-        PlayerPrefsSet("Coins", 100);
+        UnityEngine.PlayerPrefs.SetInt("Coins", 100);
         Tap("StoreButton2", 1);
         CompletePurchase("coin1");
         Assert.Equal(2500 - 2400, Pref("Coins"));
         Assert.Equal(1, Pref("RevivePowerups"));
         Assert.Equal(100, StoreTotal);
-    }
-
-    static void PlayerPrefsSet(string key, int value)
-    {
-        UnityEngine.PlayerPrefs.SetInt(key, value);
     }
 }
