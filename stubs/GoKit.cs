@@ -161,32 +161,28 @@ public class TweenChain : AbstractTween
         float total = tweens.Sum(tween => tween.duration);
         _time += dt;
         while (_time >= total) {
-            MoveTo(total);
+            MoveTo(total, total);
             _time -= total;
             _completedIterations++;
             if (total <= 0.0f || (_iterations >= 0 && _completedIterations >= _iterations)) return true;
         }
-        MoveTo(_time);
+        MoveTo(_time, total);
         return false;
     }
 
     /// <summary>Sets every tween the pass has reached; the one in progress is set last.</summary>
-    void MoveTo(float time) {
-        float total = tweens.Sum(tween => tween.duration);
+    void MoveTo(float time, float total) {
         bool backwards = _loopType == LoopType.PingPong && _completedIterations % 2 == 1;
         float position = backwards ? total - time : time;
-        float start = 0.0f;
-        List<float> starts = new List<float>();
-        foreach (Tween tween in tweens) {
-            starts.Add(start);
-            start += tween.duration;
-        }
+        float start = backwards ? total : 0.0f;
         for (int k = 0; k < tweens.Count; k++) {
-            int i = backwards ? tweens.Count - 1 - k : k;
-            bool reached = backwards ? starts[i] + tweens[i].duration >= position : starts[i] <= position;
-            if (!reached) continue;
-            tweens[i].Begin();
-            tweens[i].Apply(Math.Max(0.0f, Math.Min(1.0f, (position - starts[i]) / tweens[i].duration)));
+            Tween tween = tweens[backwards ? tweens.Count - 1 - k : k];
+            if (backwards) start -= tween.duration;
+            if (backwards ? start + tween.duration >= position : start <= position) {
+                tween.Begin();
+                tween.Apply(Math.Max(0.0f, Math.Min(1.0f, (position - start) / tween.duration)));
+            }
+            if (!backwards) start += tween.duration;
         }
     }
 }
