@@ -1148,7 +1148,7 @@ public class GamePage : Page, FSingleTouchableInterface
                 if (_gameStarted)
                 {
                     // Check to make sure we don't overlap the indexes when we wrap around
-                    if (((ii == 0) && (_lastObsticalIndex == _columns.Length - 1)) || ((ii - 1) == _lastObsticalIndex))
+                    if (((ii == 0) && (_lastObsticalIndex == _columns.Length - 1)) || ((ii > 0) && ((ii - 1) == _lastObsticalIndex)))
                     {
                         _columns[ii].SetGroundRightGap();
                     }

@@ -78,6 +78,17 @@ public class PlayTests : PlayTest
     }
 
     [Fact]
+    public void TheFirstObstacleStandsOnTheCapBackgroundAloneWithALeftCapBeforeIt()
+    {
+        Play(7);
+        Host.Tap(100, 500);
+        Fly(10.0f, () => Items("sprite", "Obstical_TopCap").Any());
+        Item first = Items("sprite", "Obstical_TopCap").Single();
+        Assert.DoesNotContain(Items("sprite", "Ground*"), g => g.Name != "GroundCapBackground" && System.Math.Abs(g.X - first.X) < 1);
+        Assert.Contains(Items("sprite", "GroundLeftEndCap_01"), g => System.Math.Abs(g.X - (first.X - 80)) < 1);
+    }
+
+    [Fact]
     public void PassingAnObstacleScoresOnceEach()
     {
         Play(2);
