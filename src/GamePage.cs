@@ -80,13 +80,18 @@ public class GamePage : Page, FSingleTouchableInterface
     bool FSingleTouchableInterface.HandleSingleTouchBegan(FTouch touch)
     {
         // Touches are ignored while any menu is open or the game is paused, and a touch on the
-        // pause button is left for the button to handle.
+        // pause or boost button is left for the button to handle.
         if ((_menuDialog != null) || (_gameRunning == false))
         {
             return false;
         }
 
         if (_pauseButton.sprite.textureRect.Contains(_pauseButton.GlobalToLocal(touch.position)) == true) 
+        {
+            return false;
+        }
+
+        if ((_boostInvisible != null) && (_boostInvisible.sprite.textureRect.Contains(_boostInvisible.GlobalToLocal(touch.position)) == true))
         {
             return false;
         }
@@ -708,11 +713,14 @@ public class GamePage : Page, FSingleTouchableInterface
             Prime31.PlayGameServices.unlockAchievement("YOUR_ACHIEVEMENT_ID_REVIVE", true);
 
             // Revive puts the bird back at its start spot, closes the game-over menu (which
-            // unpauses) and grants a short invisibility so it does not die again at once.
+            // unpauses and ends its count-up, whose coins are already in the stored total) and
+            // grants a short invisibility so it does not die again at once.
             _bird.x = Futile.screen.width / 3.0f; 
             _bird.y = Main.instance.halfHeight;         
             _bird.setState(CharacterState.CharacterStateUp, false);
 
+            _coinsCollected = 0;
+            _coinCountLabel.text = _coinsCollected.ToString();
             RemoveDialog();
 
             _bird.isInvisible = true;
@@ -729,7 +737,13 @@ public class GamePage : Page, FSingleTouchableInterface
 
     private void CoinAwardCallback(AbstractTween tween)
     {
-        // One coin is counted per callback; when none are left the flying sprite is removed.
+        // One coin is counted per callback; when none are left the flying sprite is removed. A
+        // revive closes the menu, and that ends the count.
+        if (_menuDialog == null)
+        {
+            return;
+        }
+
         _coinsCollected--;
         _gameOverCoinCount++;
         _gameOverCoinLabel.text = _gameOverCoinCount.ToString();
@@ -745,7 +759,7 @@ public class GamePage : Page, FSingleTouchableInterface
         }
         else
         {
-            this.RemoveChild(sprite);
+            _menuDialog.RemoveChild(sprite);
         }
     }
 

@@ -77,6 +77,30 @@ public class StoreTests : PlayTest
     }
 
     [Fact]
+    public void ReviveDuringTheCountUpEndsItAndTheNextGameOverAddsTheNewCoins()
+    {
+        Play(2, "Coins=3", "RevivePowerups=1");
+        Host.Tap(100, 500);
+        Fly(60.0f);
+        int collected = Coins;
+        for (int i = 0; i < 300 && Items("label", "Game Over").Count == 0; i++) Host.Wait(Host.kFrameTime);
+        Tap("PowerupTiny2");
+        int more = Coins;
+        Assert.Equal(0, more);
+        Fly(60.0f, () =>
+        {
+            Assert.True(Coins >= more);
+            more = Coins;
+            return Printed.Contains("[ad] Game dialog");
+        });
+        more = Coins;
+        Assert.True(more > 0 && Bird.Name.StartsWith("TwirliebirdDeath"));
+        Host.Wait(6.0f);
+        Assert.Equal(3 + collected + more, Pref("Coins"));
+        Assert.Single(Items("label", (3 + collected + more).ToString()));
+    }
+
+    [Fact]
     public void StoreShowsTheProductsAndBuysABoostWithExactlyItsPrice()
     {
         OpenStore("Coins=1200");
