@@ -64,7 +64,7 @@ public class Column : FContainer
     public Column(bool showCollissionBodies, float gapFactor)
     {
 		_gapFactor = gapFactor;
-        // Z sorting layers the children: background 0, ground 1, obstacle 2, debug shapes 3, small
+        // Z sorting layers the children: background 0, ground 1, obstacle 2, debug shapes 3,
         // coins 10.
         shouldSortByZ = true;
         
@@ -84,6 +84,7 @@ public class Column : FContainer
         _coins[2] = new Coin("LargeCoin", 5);
         _coins[2].isVisible = false;
         _coins[2].scale = .5f;
+        _coins[2].sortZ = 10;
         AddChild(_coins[2]);
 		
         _groundPieceBackground = new FSprite("GroundCapBackground");

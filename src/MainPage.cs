@@ -58,7 +58,7 @@ public class MainPage : Page {
         title.x = Futile.screen.width * 1.1f + title.textureRect.width / 2.0f;
 		
 		TweenChain chain = new TweenChain();	
-		chain.append(new Tween(title, 0.25f, new TweenConfig().floatProp("x", title.y, false)));
+		chain.append(new Tween(title, 0.25f, new TweenConfig().floatProp("x", spot.x, false)));
 		chain.append(new Tween(title, 0.15f, new TweenConfig().floatProp("x", spot.x, false)));
 		// Each overshoot is a shrinking fraction of the resting x (10%, 5%, 2.5%), so the title
 		// settles with a damped wobble.

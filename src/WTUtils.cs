@@ -59,8 +59,10 @@ public static class WTUtils
             Vector2 pntA = polygonVertices[i];
             Vector2 pntB = polygonVertices[(i + 1) % polygonVertices.Length];
             // Horizontal edges are skipped because they run parallel to the ray and cannot give a
-            // single crossing.
-            if (pntA.y == pntB.y)
+            // single crossing. So is an edge whose higher end lies on the ray, so that a ray
+            // through a vertex counts one crossing where the outline passes it and none or two
+            // where it turns there.
+            if (pntA.y == pntB.y || Math.Max(pntA.y, pntB.y) == circlePos.y)
             {
                 continue;
             }
