@@ -6,7 +6,7 @@
  * place of a font), update listeners and single-touch targets that work only while their node is
  * on the stage, sound calls (printed), and polygon triangulation. The stage's origin is the bottom
  * left of the screen. Other Futile types (FTouch, FSingleTouchableInterface, FLabelAlignment, ...)
- * stand in src/TeleportVerticalMovement.cs.
+ * stand in src/StorePage.cs, beside the store page.
  */
 using System;
 using System.Collections.Generic;
