@@ -30,7 +30,7 @@ public class CoinStorePage : Page {
         if (Unibiller.Initialised) {
             Unibiller.onPurchaseComplete += HandleonPurchaseComplete;
 
-            var item1 = Unibiller.GetPurchasableItemById("com.weltania.flappytwirliebirds.coin1");
+            var coin1Item = Unibiller.GetPurchasableItemById("com.weltania.flappytwirliebirds.coin1");
 
             var button1 = new FButton("StoreButton1");
             this.AddChild(button1);
@@ -39,30 +39,30 @@ public class CoinStorePage : Page {
             button1.SignalRelease += HandleItem1ButtonPressed;
 
 
-            var fsprite = new FSprite("DoubleCoin");
-            button1.AddChild(fsprite);
-            fsprite.x -= (button1.sprite.width / 2f) - (fsprite.width / 2f) - Futile.screen.width * 0.02f;
+            var button1Sprite = new FSprite("DoubleCoin");
+            button1.AddChild(button1Sprite);
+            button1Sprite.x -= (button1.sprite.width / 2f) - (button1Sprite.width / 2f) - Futile.screen.width * 0.02f;
 
-            var flabel2 = new FLabel(Main.instance.kFontName, GetProductTitle(item1));
-            button1.AddChild(flabel2);
-            flabel2.alignment = FLabelAlignment.Left;
-            flabel2.x -= button1.sprite.width * 0.3f;
-            flabel2.y = button1.sprite.height * 0.1f;
-            flabel2.scale = 0.8f;
+            var button1NameLabel = new FLabel(Main.instance.kFontName, GetProductTitle(coin1Item));
+            button1.AddChild(button1NameLabel);
+            button1NameLabel.alignment = FLabelAlignment.Left;
+            button1NameLabel.x -= button1.sprite.width * 0.3f;
+            button1NameLabel.y = button1.sprite.height * 0.1f;
+            button1NameLabel.scale = 0.8f;
 
-            var flabel3 = new FLabel(Main.instance.kFontName, item1.localizedDescription);
-            button1.AddChild(flabel3);
-            flabel3.alignment = FLabelAlignment.Left;
-            flabel3.x -= button1.sprite.width * 0.3f;
-            flabel3.y -= button1.sprite.height * 0.1f;
-            flabel3.scale = 0.5f;
+            var button1DescriptionLabel = new FLabel(Main.instance.kFontName, coin1Item.localizedDescription);
+            button1.AddChild(button1DescriptionLabel);
+            button1DescriptionLabel.alignment = FLabelAlignment.Left;
+            button1DescriptionLabel.x -= button1.sprite.width * 0.3f;
+            button1DescriptionLabel.y -= button1.sprite.height * 0.1f;
+            button1DescriptionLabel.scale = 0.5f;
 
-            var flabel1 = new FLabel(Main.instance.kFontName, String.IsNullOrEmpty(item1.localizedPriceString) ? "N/A" : item1.localizedPriceString);
-            button1.AddChild(flabel1);
-            flabel1.x = ((button1.sprite.width / 2f) * -1) + (button1.sprite.width * 0.865f);
-            flabel1.scale = 0.8f;
+            var button1PriceLabel = new FLabel(Main.instance.kFontName, String.IsNullOrEmpty(coin1Item.localizedPriceString) ? "N/A" : coin1Item.localizedPriceString);
+            button1.AddChild(button1PriceLabel);
+            button1PriceLabel.x = ((button1.sprite.width / 2f) * -1) + (button1.sprite.width * 0.865f);
+            button1PriceLabel.scale = 0.8f;
 
-            var item2 = Unibiller.GetPurchasableItemById("com.weltania.flappytwirliebirds.coin2");
+            var coin2Item = Unibiller.GetPurchasableItemById("com.weltania.flappytwirliebirds.coin2");
 
             var button2 = new FButton("StoreButton1");
             this.AddChild(button2);
@@ -70,31 +70,31 @@ public class CoinStorePage : Page {
             button2.y = Main.instance.halfHeight + button2.sprite.height + Main.instance.height*0.01f;
             button2.SignalRelease += HandleItem2ButtonPressed;
 
-            var fsprite1 = new FSprite("DoubleCoin");
-            button2.AddChild(fsprite1);
-            fsprite1.x -= (button2.sprite.width / 2f) - (fsprite1.width / 2f) - Futile.screen.width * 0.02f;
+            var button2Sprite = new FSprite("DoubleCoin");
+            button2.AddChild(button2Sprite);
+            button2Sprite.x -= (button2.sprite.width / 2f) - (button2Sprite.width / 2f) - Futile.screen.width * 0.02f;
             
-            var flabel1_1 = new FLabel(Main.instance.kFontName, GetProductTitle(item2));
-            button2.AddChild(flabel1_1);
-            flabel1_1.alignment = FLabelAlignment.Left;
-            flabel1_1.x -= button2.sprite.width * 0.3f;
-            flabel1_1.y = button2.sprite.height * 0.1f;
-            flabel1_1.scale = 0.8f;
+            var button2NameLabel = new FLabel(Main.instance.kFontName, GetProductTitle(coin2Item));
+            button2.AddChild(button2NameLabel);
+            button2NameLabel.alignment = FLabelAlignment.Left;
+            button2NameLabel.x -= button2.sprite.width * 0.3f;
+            button2NameLabel.y = button2.sprite.height * 0.1f;
+            button2NameLabel.scale = 0.8f;
 
-            var flabel1_2 = new FLabel(Main.instance.kFontName, item2.localizedDescription);
-            button2.AddChild(flabel1_2);
-            flabel1_2.alignment = FLabelAlignment.Left;
-            flabel1_2.x -= button2.sprite.width * 0.3f;
-            flabel1_2.y -= button2.sprite.height * 0.115f;
-            flabel1_2.scale = 0.5f;
+            var button2DescriptionLabel = new FLabel(Main.instance.kFontName, coin2Item.localizedDescription);
+            button2.AddChild(button2DescriptionLabel);
+            button2DescriptionLabel.alignment = FLabelAlignment.Left;
+            button2DescriptionLabel.x -= button2.sprite.width * 0.3f;
+            button2DescriptionLabel.y -= button2.sprite.height * 0.115f;
+            button2DescriptionLabel.scale = 0.5f;
 
-            var flabel1_3 = new FLabel(Main.instance.kFontName, String.IsNullOrEmpty(item2.localizedPriceString) ? "N/A" : item2.localizedPriceString);
-            button2.AddChild(flabel1_3);
-            flabel1_3.x = ((button2.sprite.width / 2f)*-1)+(button2.sprite.width * 0.865f);
-            flabel1_3.scale = 0.8f;
+            var button2PriceLabel = new FLabel(Main.instance.kFontName, String.IsNullOrEmpty(coin2Item.localizedPriceString) ? "N/A" : coin2Item.localizedPriceString);
+            button2.AddChild(button2PriceLabel);
+            button2PriceLabel.x = ((button2.sprite.width / 2f)*-1)+(button2.sprite.width * 0.865f);
+            button2PriceLabel.scale = 0.8f;
 
 
-            var item3 = Unibiller.GetPurchasableItemById("com.weltania.flappytwirliebirds.coin3");
+            var coin3Item = Unibiller.GetPurchasableItemById("com.weltania.flappytwirliebirds.coin3");
 
             var button3 = new FButton("StoreButton1");
             this.AddChild(button3);
@@ -102,30 +102,30 @@ public class CoinStorePage : Page {
             button3.y = Main.instance.halfHeight;
             button3.SignalRelease += HandleItem3ButtonPressed;
 
-            var fsprite1_1 = new FSprite("DoubleCoin");
-            button3.AddChild(fsprite1_1);
-            fsprite1_1.x -= (button3.sprite.width / 2f) - (fsprite1_1.width / 2f) - Futile.screen.width * 0.02f;
+            var button3Sprite = new FSprite("DoubleCoin");
+            button3.AddChild(button3Sprite);
+            button3Sprite.x -= (button3.sprite.width / 2f) - (button3Sprite.width / 2f) - Futile.screen.width * 0.02f;
             
-            var flabel1_4 = new FLabel(Main.instance.kFontName, GetProductTitle(item3));
-            button3.AddChild(flabel1_4);
-            flabel1_4.alignment = FLabelAlignment.Left;
-            flabel1_4.x -= button3.sprite.width * 0.3f;
-            flabel1_4.y = button3.sprite.height * 0.1f;
-            flabel1_4.scale = 0.8f;
+            var button3NameLabel = new FLabel(Main.instance.kFontName, GetProductTitle(coin3Item));
+            button3.AddChild(button3NameLabel);
+            button3NameLabel.alignment = FLabelAlignment.Left;
+            button3NameLabel.x -= button3.sprite.width * 0.3f;
+            button3NameLabel.y = button3.sprite.height * 0.1f;
+            button3NameLabel.scale = 0.8f;
 
-            var flabel1_5 = new FLabel(Main.instance.kFontName, item3.localizedDescription);
-            button3.AddChild(flabel1_5);
-            flabel1_5.alignment = FLabelAlignment.Left;
-            flabel1_5.x -= button3.sprite.width * 0.3f;
-            flabel1_5.y -= button3.sprite.height * 0.115f;
-            flabel1_5.scale = 0.5f;
+            var button3DescriptionLabel = new FLabel(Main.instance.kFontName, coin3Item.localizedDescription);
+            button3.AddChild(button3DescriptionLabel);
+            button3DescriptionLabel.alignment = FLabelAlignment.Left;
+            button3DescriptionLabel.x -= button3.sprite.width * 0.3f;
+            button3DescriptionLabel.y -= button3.sprite.height * 0.115f;
+            button3DescriptionLabel.scale = 0.5f;
 
-            var flabel1_6 = new FLabel(Main.instance.kFontName, String.IsNullOrEmpty(item3.localizedPriceString) ? "N/A" : item3.localizedPriceString);
-            button3.AddChild(flabel1_6);
-            flabel1_6.x = ((button3.sprite.width / 2f)*-1)+(button3.sprite.width * 0.865f);
-            flabel1_6.scale = 0.8f;
+            var button3PriceLabel = new FLabel(Main.instance.kFontName, String.IsNullOrEmpty(coin3Item.localizedPriceString) ? "N/A" : coin3Item.localizedPriceString);
+            button3.AddChild(button3PriceLabel);
+            button3PriceLabel.x = ((button3.sprite.width / 2f)*-1)+(button3.sprite.width * 0.865f);
+            button3PriceLabel.scale = 0.8f;
 
-            var item4 = Unibiller.GetPurchasableItemById("com.weltania.flappytwirliebirds.coin4");
+            var coin4Item = Unibiller.GetPurchasableItemById("com.weltania.flappytwirliebirds.coin4");
 
             var button4 = new FButton("StoreButton1");
             this.AddChild(button4);
@@ -134,30 +134,30 @@ public class CoinStorePage : Page {
             button4.SignalRelease += HandleItem4ButtonPressed;
 
 
-            var fsprite1_2 = new FSprite("DoubleCoin");
-            button4.AddChild(fsprite1_2);
-            fsprite1_2.x -= (button4.sprite.width / 2f) - (fsprite1_2.width / 2f) - Futile.screen.width * 0.02f;
+            var button4Sprite = new FSprite("DoubleCoin");
+            button4.AddChild(button4Sprite);
+            button4Sprite.x -= (button4.sprite.width / 2f) - (button4Sprite.width / 2f) - Futile.screen.width * 0.02f;
             
-            var flabel1_7 = new FLabel(Main.instance.kFontName, GetProductTitle(item4));
-            button4.AddChild(flabel1_7);
-            flabel1_7.alignment = FLabelAlignment.Left;
-            flabel1_7.x -= button4.sprite.width * 0.3f;
-            flabel1_7.y = button4.sprite.height * 0.1f;
-            flabel1_7.scale = 0.8f;
+            var button4NameLabel = new FLabel(Main.instance.kFontName, GetProductTitle(coin4Item));
+            button4.AddChild(button4NameLabel);
+            button4NameLabel.alignment = FLabelAlignment.Left;
+            button4NameLabel.x -= button4.sprite.width * 0.3f;
+            button4NameLabel.y = button4.sprite.height * 0.1f;
+            button4NameLabel.scale = 0.8f;
 
-            var flabel1_8 = new FLabel(Main.instance.kFontName, item4.localizedDescription);
-            button4.AddChild(flabel1_8);
-            flabel1_8.alignment = FLabelAlignment.Left;
-            flabel1_8.x -= button4.sprite.width * 0.3f;
-            flabel1_8.y -= button4.sprite.height * 0.115f;
-            flabel1_8.scale = 0.5f;
+            var button4DescriptionLabel = new FLabel(Main.instance.kFontName, coin4Item.localizedDescription);
+            button4.AddChild(button4DescriptionLabel);
+            button4DescriptionLabel.alignment = FLabelAlignment.Left;
+            button4DescriptionLabel.x -= button4.sprite.width * 0.3f;
+            button4DescriptionLabel.y -= button4.sprite.height * 0.115f;
+            button4DescriptionLabel.scale = 0.5f;
 
-            var flabel1_9 = new FLabel(Main.instance.kFontName, String.IsNullOrEmpty(item4.localizedPriceString) ? "N/A" : item4.localizedPriceString);
-            button4.AddChild(flabel1_9);
-            flabel1_9.x = ((button4.sprite.width / 2f)*-1)+(button4.sprite.width * 0.865f);
-            flabel1_9.scale = 0.8f;
+            var button4PriceLabel = new FLabel(Main.instance.kFontName, String.IsNullOrEmpty(coin4Item.localizedPriceString) ? "N/A" : coin4Item.localizedPriceString);
+            button4.AddChild(button4PriceLabel);
+            button4PriceLabel.x = ((button4.sprite.width / 2f)*-1)+(button4.sprite.width * 0.865f);
+            button4PriceLabel.scale = 0.8f;
 
-            var item5 = Unibiller.GetPurchasableItemById("com.weltania.flappytwirliebirds.coindoubler");
+            var coinDoublerItem = Unibiller.GetPurchasableItemById("com.weltania.flappytwirliebirds.coindoubler");
 
             var button5 = new FButton("StoreButton1");
             this.AddChild(button5);
@@ -165,25 +165,25 @@ public class CoinStorePage : Page {
             button5.y = Main.instance.halfHeight - (button5.sprite.height + Main.instance.height * 0.01f)*2f;
             button5.SignalRelease += HandleItem5ButtonPressed;
 
-            var fsprite1_3 = new FSprite("DoubleCoin");
-            button5.AddChild(fsprite1_3);
-            fsprite1_3.x -= (button5.sprite.width / 2f) - (fsprite1_3.width / 2f) - Futile.screen.width * 0.02f;
+            var button5Sprite = new FSprite("DoubleCoin");
+            button5.AddChild(button5Sprite);
+            button5Sprite.x -= (button5.sprite.width / 2f) - (button5Sprite.width / 2f) - Futile.screen.width * 0.02f;
             
-            var flabel1_10 = new FLabel(Main.instance.kFontName, GetProductTitle(item5));
-            button5.AddChild(flabel1_10);
-            flabel1_10.alignment = FLabelAlignment.Left;
-            flabel1_10.x -= button5.sprite.width * 0.3f;
-            flabel1_10.y = button5.sprite.height * 0.1f;
-            flabel1_10.scale = 0.8f;
+            var button5NameLabel = new FLabel(Main.instance.kFontName, GetProductTitle(coinDoublerItem));
+            button5.AddChild(button5NameLabel);
+            button5NameLabel.alignment = FLabelAlignment.Left;
+            button5NameLabel.x -= button5.sprite.width * 0.3f;
+            button5NameLabel.y = button5.sprite.height * 0.1f;
+            button5NameLabel.scale = 0.8f;
 
-            var flabel1_11 = new FLabel(Main.instance.kFontName, item5.localizedDescription);
-            button5.AddChild(flabel1_11);
-            flabel1_11.alignment = FLabelAlignment.Left;
-            flabel1_11.x -= button5.sprite.width * 0.3f;
-            flabel1_11.y -= button5.sprite.height * 0.1f;
-            flabel1_11.scale = 0.5f;
+            var button5DescriptionLabel = new FLabel(Main.instance.kFontName, coinDoublerItem.localizedDescription);
+            button5.AddChild(button5DescriptionLabel);
+            button5DescriptionLabel.alignment = FLabelAlignment.Left;
+            button5DescriptionLabel.x -= button5.sprite.width * 0.3f;
+            button5DescriptionLabel.y -= button5.sprite.height * 0.1f;
+            button5DescriptionLabel.scale = 0.5f;
 
-            string productPrice = String.IsNullOrEmpty(item5.localizedPriceString) ? "N/A" : item5.localizedPriceString;
+            string productPrice = String.IsNullOrEmpty(coinDoublerItem.localizedPriceString) ? "N/A" : coinDoublerItem.localizedPriceString;
             if (PlayerPrefs.GetInt("CoinDoubler") == 1) {
                 productPrice = TextManager.GetText("ACTIVE");
             }
