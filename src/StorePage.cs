@@ -110,15 +110,15 @@ public class StorePage : Page
 			_storeButton2Count.y -= storeButton2.sprite.height * 0.285f;
 			_storeButton2Count.scale = 0.5f;
 
-			FSprite invisibleInvisibleCostSprite = new FSprite("StatCoin");
-			storeButton2.AddChild(invisibleInvisibleCostSprite);
-			invisibleInvisibleCostSprite.x = storeButton2.sprite.width / 2f - invisibleInvisibleCostSprite.width / 2f - Futile.screen.width * 0.02f;
+			FSprite invisibleCostSprite = new FSprite("StatCoin");
+			storeButton2.AddChild(invisibleCostSprite);
+			invisibleCostSprite.x = storeButton2.sprite.width / 2f - invisibleCostSprite.width / 2f - Futile.screen.width * 0.02f;
 
 			FLabel invisibleCostLabel = new FLabel(Main.instance.kFontName, "1200");
 			storeButton2.AddChild(invisibleCostLabel);
 			invisibleCostLabel.alignment = FLabelAlignment.Left;
 			invisibleCostLabel.x -= storeButton2.sprite.width * 0.3f;
-			invisibleCostLabel.x = invisibleInvisibleCostSprite.x - Futile.screen.width * 0.02f - invisibleCostLabel.textRect.width;
+			invisibleCostLabel.x = invisibleCostSprite.x - Futile.screen.width * 0.02f - invisibleCostLabel.textRect.width;
 			invisibleCostLabel.scale = 0.8f;
 
 			//REVIVE POWERUP
@@ -129,23 +129,23 @@ public class StorePage : Page
 			storeButton3.y = buttonHeight;
 			storeButton3.SignalRelease += HandleStoreButton3Clicked;
 
-			FSprite doubleSprite = new FSprite("PowerupTiny");
-			storeButton3.AddChild(doubleSprite);
-			doubleSprite.x -= storeButton3.sprite.width / 2f - doubleSprite.width / 2f - Futile.screen.width * 0.02f;
+			FSprite reviveSprite = new FSprite("PowerupTiny");
+			storeButton3.AddChild(reviveSprite);
+			reviveSprite.x -= storeButton3.sprite.width / 2f - reviveSprite.width / 2f - Futile.screen.width * 0.02f;
 
-			FLabel doubleNameLabel = new FLabel(Main.instance.kFontName, TextManager.GetText("REVIVE"));
-			storeButton3.AddChild(doubleNameLabel);
-			doubleNameLabel.alignment = FLabelAlignment.Left;
-			doubleNameLabel.x -= storeButton3.sprite.width * 0.3f;
-			doubleNameLabel.y = storeButton3.sprite.height * 0.1f;
-			doubleNameLabel.scale = 0.8f;
+			FLabel reviveNameLabel = new FLabel(Main.instance.kFontName, TextManager.GetText("REVIVE"));
+			storeButton3.AddChild(reviveNameLabel);
+			reviveNameLabel.alignment = FLabelAlignment.Left;
+			reviveNameLabel.x -= storeButton3.sprite.width * 0.3f;
+			reviveNameLabel.y = storeButton3.sprite.height * 0.1f;
+			reviveNameLabel.scale = 0.8f;
 
-			FLabel barrelDescriptionLabel = new FLabel(Main.instance.kFontName, TextManager.GetText("REVIVEDESCRIPTION"));
-			storeButton3.AddChild(barrelDescriptionLabel);
-			barrelDescriptionLabel.alignment = FLabelAlignment.Left;
-			barrelDescriptionLabel.x -= storeButton3.sprite.width * 0.3f;
-			barrelDescriptionLabel.y -= storeButton3.sprite.height * 0.115f;
-			barrelDescriptionLabel.scale = 0.5f;
+			FLabel reviveDescriptionLabel = new FLabel(Main.instance.kFontName, TextManager.GetText("REVIVEDESCRIPTION"));
+			storeButton3.AddChild(reviveDescriptionLabel);
+			reviveDescriptionLabel.alignment = FLabelAlignment.Left;
+			reviveDescriptionLabel.x -= storeButton3.sprite.width * 0.3f;
+			reviveDescriptionLabel.y -= storeButton3.sprite.height * 0.115f;
+			reviveDescriptionLabel.scale = 0.5f;
 
 			//Number of revive powerups
 			_storeButton3Count = new FLabel(Main.instance.kFontName, string.Format("{0}: {1}",TextManager.GetText("YOUHAVE"), PlayerPrefs.GetInt("RevivePowerups")));
@@ -155,16 +155,16 @@ public class StorePage : Page
 			_storeButton3Count.y -= storeButton3.sprite.height * 0.285f;
 			_storeButton3Count.scale = 0.5f;
 
-			FSprite doubleInvisibleCostSprite = new FSprite("StatCoin");
-			storeButton3.AddChild(doubleInvisibleCostSprite);
-			doubleInvisibleCostSprite.x = storeButton3.sprite.width / 2f - doubleInvisibleCostSprite.width / 2f - Futile.screen.width * 0.02f;
+			FSprite reviveCostSprite = new FSprite("StatCoin");
+			storeButton3.AddChild(reviveCostSprite);
+			reviveCostSprite.x = storeButton3.sprite.width / 2f - reviveCostSprite.width / 2f - Futile.screen.width * 0.02f;
 
-			FLabel doubleCostLabel = new FLabel(Main.instance.kFontName, "2400");
-			storeButton3.AddChild(doubleCostLabel);
-			doubleCostLabel.alignment = FLabelAlignment.Left;
-			doubleCostLabel.x -= storeButton2.sprite.width * 0.3f;
-			doubleCostLabel.x = doubleInvisibleCostSprite.x - Futile.screen.width * 0.02f - doubleCostLabel.textRect.width;
-			doubleCostLabel.scale = 0.8f;
+			FLabel reviveCostLabel = new FLabel(Main.instance.kFontName, "2400");
+			storeButton3.AddChild(reviveCostLabel);
+			reviveCostLabel.alignment = FLabelAlignment.Left;
+			reviveCostLabel.x -= storeButton2.sprite.width * 0.3f;
+			reviveCostLabel.x = reviveCostSprite.x - Futile.screen.width * 0.02f - reviveCostLabel.textRect.width;
+			reviveCostLabel.scale = 0.8f;
 
 			//RESTORE PURCHASES
 			buttonHeight = Main.instance.halfHeight - buttonDownHeight * 1.5f;
@@ -329,11 +329,11 @@ public class StorePage : Page
 		if (playerCoins >= 1200) {
 			playerCoins -= 1200;
 			PlayerPrefs.SetInt("Coins", playerCoins);
-			int powerupCoins = PlayerPrefs.GetInt("InvisiblePowerups");
-			powerupCoins += 1;
-			PlayerPrefs.SetInt("InvisiblePowerups", powerupCoins);
+			int powerupCount = PlayerPrefs.GetInt("InvisiblePowerups");
+			powerupCount += 1;
+			PlayerPrefs.SetInt("InvisiblePowerups", powerupCount);
 			PlayerPrefs.Save();
-			_storeButton2Count.text = string.Format("{0}: {1}", TextManager.GetText("YOUHAVE"), powerupCoins);
+			_storeButton2Count.text = string.Format("{0}: {1}", TextManager.GetText("YOUHAVE"), powerupCount);
 			Main.instance.UpdateStats();
 		} else {
 			_selectedPowerup = 1;
@@ -347,11 +347,11 @@ public class StorePage : Page
 		if (playerCoins >= 2400) {
 			playerCoins -= 2400;
 			PlayerPrefs.SetInt("Coins", playerCoins);
-			int powerupCoins = PlayerPrefs.GetInt("RevivePowerups");
-			powerupCoins += 1;
-			PlayerPrefs.SetInt("RevivePowerups", powerupCoins);
+			int powerupCount = PlayerPrefs.GetInt("RevivePowerups");
+			powerupCount += 1;
+			PlayerPrefs.SetInt("RevivePowerups", powerupCount);
 			PlayerPrefs.Save();
-			_storeButton3Count.text = string.Format("{0}: {1}",TextManager.GetText("YOUHAVE"), powerupCoins);
+			_storeButton3Count.text = string.Format("{0}: {1}",TextManager.GetText("YOUHAVE"), powerupCount);
 			Main.instance.UpdateStats();
 		} else {
 			_selectedPowerup = 2;
