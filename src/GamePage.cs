@@ -66,7 +66,7 @@ public class GamePage : Page, FSingleTouchableInterface
     private FSprite _gameOverCoinSprite;
     private FButton _boostInvisible;
     private FContainer _dialog;
-    private int _freeCoinCoint;
+    private int _freeCoinCount;
     private bool _isSoundOn = true;
 
     public GamePage()
@@ -550,14 +550,14 @@ public class GamePage : Page, FSingleTouchableInterface
                 _soundOnButton.y = _soundOnButton.sprite.textureRect.height / 2.0f + Main.instance.halfHeight - Main.instance.height * kDialogHeight / 2.0f + Main.instance.height * kDialogHeight / 2.0f * 0.04f;
                 _soundOnButton.SignalRelease += HandleSoundOnButtonSignalRelease;
                 _menuDialog.AddChild(_soundOnButton);
-                _soundOnButton.isVisible = _isSoundOn ? true : false;
+                _soundOnButton.isVisible = _isSoundOn;
 
                 _soundOffButton = new FButton("SoundOffButton");
                 _soundOffButton.x = _soundOnButton.x;
                 _soundOffButton.y = _soundOnButton.y;
                 _soundOffButton.SignalRelease += HandleSoundOffButtonSignalRelease;
                 _menuDialog.AddChild(_soundOffButton);
-                _soundOffButton.isVisible = _isSoundOn ? false : true;
+                _soundOffButton.isVisible = !_isSoundOn;
 
                 _levelsButton = new FButton("LevelsButton");
                 _levelsButton.x = Futile.screen.halfWidth - _levelsButton.sprite.textureRect.width - Futile.screen.width * 0.02f;
@@ -706,9 +706,9 @@ public class GamePage : Page, FSingleTouchableInterface
     {
         if (PlayerPrefs.GetInt("RevivePowerups") > 0)
         {
-            int curInvisPowerups = PlayerPrefs.GetInt("RevivePowerups");
-            curInvisPowerups--;
-            PlayerPrefs.SetInt("RevivePowerups", curInvisPowerups);
+            int curRevivePowerups = PlayerPrefs.GetInt("RevivePowerups");
+            curRevivePowerups--;
+            PlayerPrefs.SetInt("RevivePowerups", curRevivePowerups);
             PlayerPrefs.Save();
             Prime31.PlayGameServices.unlockAchievement("YOUR_ACHIEVEMENT_ID_REVIVE", true);
 
@@ -1047,14 +1047,14 @@ public class GamePage : Page, FSingleTouchableInterface
             if (_columns[ii].Obstical.isVisible)
             {
                 Rect topBody = _columns[ii].Obstical.TopRect;
-                Vector2 worldTopPos = _columns[ii].LocalToStage(new Vector2(topBody.x, topBody.y));
-                topBody.x = worldTopPos.x;
-                topBody.y = worldTopPos.y;
+                Vector2 worldPos = _columns[ii].LocalToStage(new Vector2(topBody.x, topBody.y));
+                topBody.x = worldPos.x;
+                topBody.y = worldPos.y;
 
                 Rect botBody = _columns[ii].Obstical.BottomRect;
-                worldTopPos = _columns[ii].LocalToStage(new Vector2(botBody.x, botBody.y));
-                botBody.x = worldTopPos.x;
-                botBody.y = worldTopPos.y;
+                worldPos = _columns[ii].LocalToStage(new Vector2(botBody.x, botBody.y));
+                botBody.x = worldPos.x;
+                botBody.y = worldPos.y;
 
                 if (_columns[ii].Obstical.Collidable)
                 {
@@ -1477,15 +1477,15 @@ public class GamePage : Page, FSingleTouchableInterface
         label2.scale = 0.6f;
         _dialog.AddChild(label2);
 
-        FButton purchaseViaEmail = new FButton("BlankRectangleButton");
-        purchaseViaEmail.x = Futile.screen.halfWidth - purchaseViaEmail.sprite.width;
-        purchaseViaEmail.y = Main.instance.halfHeight - Main.instance.height * kDialogHeight / 2.0f + purchaseViaEmail.sprite.height * 2.0f;
-        _dialog.AddChild(purchaseViaEmail);
-        purchaseViaEmail.SignalRelease += HandleBuyMorePowerupsClick;
+        FButton purchase = new FButton("BlankRectangleButton");
+        purchase.x = Futile.screen.halfWidth - purchase.sprite.width;
+        purchase.y = Main.instance.halfHeight - Main.instance.height * kDialogHeight / 2.0f + purchase.sprite.height * 2.0f;
+        _dialog.AddChild(purchase);
+        purchase.SignalRelease += HandleBuyMorePowerupsClick;
 
-        FLabel purchaseViaEmailLabel = new FLabel(Main.instance.kFontName, "Yes");
-        purchaseViaEmailLabel.scale = 0.8f;
-        purchaseViaEmail.AddChild(purchaseViaEmailLabel);
+        FLabel purchaseLabel = new FLabel(Main.instance.kFontName, "Yes");
+        purchaseLabel.scale = 0.8f;
+        purchase.AddChild(purchaseLabel);
 
         FButton noPurchase = new FButton("BlankRectangleButton");
         noPurchase.x = Futile.screen.halfWidth + noPurchase.sprite.width;
