@@ -16,9 +16,9 @@ public class Coin : FContainer
         _animatedSprite = new FAnimatedSprite(name, name + "Animation1");
         AddChild(_animatedSprite);
         
-        int[] animationStates =  new int[] {1, 2, 3, 4, 5, 6, 7, 8};
+        int[] frames =  new int[] {1, 2, 3, 4, 5, 6, 7, 8};
 
-        _animatedSprite.addAnimation(new FAnimation("Animation", animationStates, 50, true));
+        _animatedSprite.addAnimation(new FAnimation("Animation", frames, 50, true));
         _animatedSprite.play("Animation", true, false);
     }
     

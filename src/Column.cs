@@ -113,14 +113,14 @@ public class Column : FContainer
         // 1.5 and height 100, the first cap sits at y = 150 and the opposite cap at −150.
         float y = obstic.height * _gapFactor;
         
-        UnityEngine.Rect bottomRect = new UnityEngine.Rect();
+        UnityEngine.Rect topRect = new UnityEngine.Rect();
         
         // Uses the obstacle's x and y at this moment. Later moves of the obstacle do not update
         // the stored rectangles.
-        bottomRect.x = _obstical.x - obstic.width / 2.0f;
-        bottomRect.y = _obstical.y + y - obstic.height / 2.0f;
-        bottomRect.width = obstic.width;
-        bottomRect.height = obstic.height * count;
+        topRect.x = _obstical.x - obstic.width / 2.0f;
+        topRect.y = _obstical.y + y - obstic.height / 2.0f;
+        topRect.width = obstic.width;
+        topRect.height = obstic.height * count;
         
         for (int i = 0; i < count; i++)
         {
@@ -140,13 +140,13 @@ public class Column : FContainer
         // obstic now holds the last segment created, and its height sizes the downward stack.
         y = obstic.height * _gapFactor * -1;
         
-        UnityEngine.Rect topRect = new UnityEngine.Rect();
-        topRect.x = _obstical.x - obstic.width / 2.0f;
+        UnityEngine.Rect bottomRect = new UnityEngine.Rect();
+        bottomRect.x = _obstical.x - obstic.width / 2.0f;
         // The rectangle's upper edge is the first downward cap's upper edge, −gap + h/2, and it
         // extends count heights below that.
-        topRect.y = _obstical.y + y - obstic.height * count;
-        topRect.width = obstic.width;
-        topRect.height = obstic.height * count + obstic.height / 2.0f;
+        bottomRect.y = _obstical.y + y - obstic.height * count;
+        bottomRect.width = obstic.width;
+        bottomRect.height = obstic.height * count + obstic.height / 2.0f;
         
         for (int i = 0; i < count; i++)
         {
@@ -161,18 +161,18 @@ public class Column : FContainer
         }
         
         // The upward stack's rectangle is stored as TopRect and the downward one as BottomRect.
-        _obstical.TopRect = bottomRect;
-        _obstical.BottomRect = topRect;
+        _obstical.TopRect = topRect;
+        _obstical.BottomRect = bottomRect;
         
         if (_showCollissionBodies)
         {
 			// Corners run bottom-left, top-left, top-right, bottom-right around the rectangle.
 			// WTPolygonData triangulates them when constructed.
 			Vector2[] points = new Vector2[4];
-			points[0] = new Vector2(bottomRect.x, bottomRect.y);
-			points[1] = new Vector2(bottomRect.x, bottomRect.y + bottomRect.height);
-			points[2] = new Vector2(bottomRect.x + bottomRect.width, bottomRect.y + bottomRect.height);
-			points[3] = new Vector2(bottomRect.x + bottomRect.width, bottomRect.y);
+			points[0] = new Vector2(topRect.x, topRect.y);
+			points[1] = new Vector2(topRect.x, topRect.y + topRect.height);
+			points[2] = new Vector2(topRect.x + topRect.width, topRect.y + topRect.height);
+			points[3] = new Vector2(topRect.x + topRect.width, topRect.y);
 			WTPolygonData data = new WTPolygonData(points);
 			_obstical.TopCollision = new WTPolygonSprite(data);
 			_obstical.TopCollision.color = Color.red;
@@ -181,10 +181,10 @@ public class Column : FContainer
             AddChild(_obstical.TopCollision);
 			
 			Vector2[] points2 = new Vector2[4];
-			points2[0] = new Vector2(topRect.x, topRect.y);
-			points2[1] = new Vector2(topRect.x, topRect.y + topRect.height);
-			points2[2] = new Vector2(topRect.x + topRect.width, topRect.y + topRect.height);
-			points2[3] = new Vector2(topRect.x + topRect.width, topRect.y);
+			points2[0] = new Vector2(bottomRect.x, bottomRect.y);
+			points2[1] = new Vector2(bottomRect.x, bottomRect.y + bottomRect.height);
+			points2[2] = new Vector2(bottomRect.x + bottomRect.width, bottomRect.y + bottomRect.height);
+			points2[3] = new Vector2(bottomRect.x + bottomRect.width, bottomRect.y);
 			WTPolygonData data2 = new WTPolygonData(points2);
 			_obstical.BottomCollision = new WTPolygonSprite(data2);
 			_obstical.BottomCollision.color = Color.red;
